@@ -406,9 +406,8 @@ public class Game : MonoBehaviour
 
         // Uses a literal 3 instead of the XTimeFailedToShowInterstitial constant; the two must be
         // kept equal by hand.
-        if (SA_Singleton<Ads>.instance.ShowInterstitialEveryXTimes(3)) {
-			SA_Singleton<Ads>.instance.StartInterstitial();
-        }
+        // Starts the interstitial itself when its count comes round.
+        SA_Singleton<Ads>.instance.ShowInterstitialEveryXTimes(3);
     }
 
     void shakeScreen()
