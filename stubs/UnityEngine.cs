@@ -325,7 +325,7 @@ namespace UnityEngine
 
 			startAll();
 			foreach (MonoBehaviour behaviour in running()) {
-				if (behaviour.started) call(behaviour, "Update");
+				if (behaviour.started && alive(behaviour)) call(behaviour, "Update");
 			}
 			resume(c => !(c.wait is WaitForEndOfFrame));
 			resume(c => c.wait is WaitForEndOfFrame);
@@ -356,10 +356,16 @@ namespace UnityEngine
 			return objects.Where(g => g.active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
 		}
 
+		// An earlier callback of the same frame may have destroyed or deactivated it.
+		static bool alive(MonoBehaviour behaviour)
+		{
+			return !behaviour.destroyed && behaviour.gameObject.active && behaviour.enabled;
+		}
+
 		static void startAll()
 		{
 			foreach (MonoBehaviour behaviour in running()) {
-				if (behaviour.started || !behaviour.awoken || behaviour.destroyed || !behaviour.gameObject.active) continue;
+				if (behaviour.started || !behaviour.awoken || !alive(behaviour)) continue;
 				behaviour.started = true;
 				call(behaviour, "Start");
 			}
