@@ -180,7 +180,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
+		internal static int frameCount;
 		internal static double now;
 	}
 
