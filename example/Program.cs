@@ -57,7 +57,8 @@ public static class Program
 
 		GameObject toiletCover = new GameObject("toiletCover");
 		toiletCover.transform.eulerAngles = new Vector3(0, 0, -87);
-		with<SpriteRenderer>("toiletCoverDropSign").enabled = false;
+		SpriteRenderer dropSign = with<SpriteRenderer>("toiletCoverDropSign");
+		dropSign.enabled = false;
 
 		// The drop is a prefab: an inactive object that the pool copies.
 		PeeDrop peeDrop = with<PeeDrop>("peeDrop");
@@ -73,8 +74,9 @@ public static class Program
 		boy.peePoint = new GameObject("peePoint").transform;
 		boy.peePoint.position = new Vector3(0, 1, 0);
 
-		with<UIPanel>("MissedPanel").enabled = false;
-		GameObject.Find("MissedPanel").AddComponent<TweenPosition>();
+		UIPanel missedPanel = with<UIPanel>("MissedPanel");
+		missedPanel.enabled = false;
+		missedPanel.gameObject.AddComponent<TweenPosition>();
 		with<UILabel>("MissedTitle");
 		with<UILabel>("MissedHint");
 		with<UILabel>("MissedPeedHowMuch");
@@ -85,7 +87,7 @@ public static class Program
 		Game game = with<Game>("GameLogic");
 		game.boyObject = boy.gameObject;
 		game.toiletCover = toiletCover;
-		game.toiletCoverDropSign = GameObject.Find("toiletCoverDropSign");
+		game.toiletCoverDropSign = dropSign.gameObject;
 		game.boomEffect = with<SpriteRenderer>("boom").gameObject;
 		game.scoreLabel = with<UILabel>("score").gameObject;
 		game.bestScoreLabel = with<UILabel>("best").gameObject;
