@@ -195,6 +195,7 @@ public class Game : MonoBehaviour
 
         Debug.Log("nextDropTime: " + nextDropTime);
 
+        boySoundTicker = 0;
         boySighTime = 1 + 2 * UnityEngine.Random.Range(0f, 1f);
         // About 30% of rounds set a sing time between 3 seconds and the drop; the rest push it
         // past the drop by 999 seconds so no song plays that round.

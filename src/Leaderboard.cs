@@ -44,6 +44,13 @@ public class Leaderboard : MonoBehaviour {
 
 		task = LeaderboardTask.Init;
 	}
+
+	void OnDestroy()
+	{
+		UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
+		UM_GameServiceManager.ActionScoresListLoaded -= OnScoreListLoaded;
+	}
 	
 	
 	public void submitHighScore(LeaderboardName name, int score) 
@@ -54,15 +61,15 @@ public class Leaderboard : MonoBehaviour {
 	
 	public void showLeaderboard() 
 	{
-		// Set before connecting, so OnPlayerConnected opens the ranking screen once the player
-		// signs in.
-		task = LeaderboardTask.ShowLeaderboard;
 		if(SA_Singleton<GooglePlayConnection>.instance.isInitialized)
 		{
 			SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardsUI();
 		} 
 		else 
 		{
+			// Set before connecting, so OnPlayerConnected opens the ranking screen once the player
+			// signs in.
+			task = LeaderboardTask.ShowLeaderboard;
 			SA_Singleton<UM_GameServiceManager>.Instance.Connect();
 		}
 	}
@@ -80,6 +87,7 @@ public class Leaderboard : MonoBehaviour {
 		{
 		case LeaderboardTask.ShowLeaderboard:
 			SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardsUI();
+			task = LeaderboardTask.Init;
 			break;
 		}
 

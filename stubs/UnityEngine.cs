@@ -386,11 +386,13 @@ namespace UnityEngine
 			stop(c => ReferenceEquals(c.owner, behaviour));
 		}
 
+		// A game object's behaviours get OnDisable, then OnDestroy when they have woken.
 		internal static void destroy(Object obj)
 		{
 			if (obj.destroyed) return;
 			if (obj is GameObject g) {
 				if (g.active) g.SetActive(false);
+				foreach (MonoBehaviour behaviour in g.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToArray()) call(behaviour, "OnDestroy");
 				g.components.ForEach(c => c.destroyed = true);
 				objects.Remove(g);
 			} else if (obj is Component component) {
