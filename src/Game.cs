@@ -105,8 +105,7 @@ public class Game : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-        Boy.BoyState bstate = boyScript.State;
-		switch (bstate) {
+		switch (boyScript.State) {
             case Boy.BoyState.Peeing:
 				if (Input.GetMouseButtonUp(0)) {
                     if (coverState == CoverState.Idle) {
@@ -234,11 +233,11 @@ public class Game : MonoBehaviour
 	}
 
 	void onShutHintStart() {
-		((Renderer)toiletCoverDropSign.GetComponent<SpriteRenderer>()).enabled = true;
+		toiletCoverDropSign.GetComponent<SpriteRenderer>().enabled = true;
 	}
 
 	void onShutHintComplete() {
-		((Renderer)toiletCoverDropSign.GetComponent<SpriteRenderer>()).enabled = false;
+		toiletCoverDropSign.GetComponent<SpriteRenderer>().enabled = false;
 	}
 
 	void onCoverLiftComplete() {
@@ -443,7 +442,7 @@ public class Game : MonoBehaviour
         if (saveData.totalPeed > MIN_PEE_TO_REPORT_PEE_PER_PINCH && saveData.totalPinched > 0)
         {
             // Integer truncation: 5001 peed over 2 pinches submits 2500.
-            leaderboard.GetComponent<Leaderboard>().submitHighScore(Leaderboard.LeaderboardName.PeePerPinch, (int) ((float)saveData.totalPeed/(float) saveData.totalPinched));
+            leaderboard.GetComponent<Leaderboard>().submitHighScore(Leaderboard.LeaderboardName.PeePerPinch, (int) ((float)saveData.totalPeed/saveData.totalPinched));
         }
     }
 	//=====================================================

@@ -56,7 +56,7 @@ public class Leaderboard : MonoBehaviour {
 	public void submitHighScore(LeaderboardName name, int score) 
 	{
 		string leaderboardId = LeaderboardNameMap[(int)name];
-		SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(leaderboardId, (long)score);
+		SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(leaderboardId, score);
 	}
 	
 	public void showLeaderboard() 
