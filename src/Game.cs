@@ -404,10 +404,8 @@ public class Game : MonoBehaviour
     {
 		Debug.Log("onShowInterstitialAd()");
 
-        // Uses a literal 3 instead of the XTimeFailedToShowInterstitial constant; the two must be
-        // kept equal by hand.
         // Starts the interstitial itself when its count comes round.
-        SA_Singleton<Ads>.instance.ShowInterstitialEveryXTimes(3);
+        SA_Singleton<Ads>.instance.ShowInterstitialEveryXTimes(XTimeFailedToShowInterstitial);
     }
 
     void shakeScreen()
